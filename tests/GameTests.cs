@@ -71,21 +71,20 @@ public class GameTests
     public void OrderDrawsItsLayersAndTheTopBunAtThePointsReplacingTheLast()
     {
         Play(0);
-        var lengths = Order.Length;
-        var lengthsSeen = new HashSet<int>();
+        var previousLength = Order.Length;
+        var lengths = new HashSet<int>();
         for (var i = 0; i < 40; i++)
         {
             var mark = Log.Length;
             var order = OrderManager.Instance.deg_getOrder(3, 6);
             var lines = Log.Substring(mark);
-            Assert.InRange(order.Length, 3, 5);
-            Assert.Equal(lengths + 1, Regex.Matches(lines, "destroyed").Count);
+            Assert.Equal(previousLength + 1, Regex.Matches(lines, "destroyed").Count);
             Assert.Equal(order.Select((digit, point) => $"{Foods[digit - '0']}(Clone) at (-3.00, {point * 0.5:0.00}, 0.00)")
                 .Append($"TopBun(Clone) at (-3.00, {order.Length * 0.5:0.00}, 0.00)"), Regex.Matches(lines, ".*at \\(.*").Select(m => m.Value));
-            lengths = order.Length;
-            lengthsSeen.Add(lengths);
+            previousLength = order.Length;
+            lengths.Add(previousLength);
         }
-        Assert.Equal(new[] { 3, 4, 5 }, lengthsSeen.Order());
+        Assert.Equal(new[] { 3, 4, 5 }, lengths.Order());
     }
 
     [Fact]
@@ -93,10 +92,10 @@ public class GameTests
     {
         StartGame();
         var order = Order;
-        string[] sounds = { "wash_click", "adv_reed_cut", "dnl_sprout_grow_0", "hk_tech" };
+        string[] sounds = { "wash_click", "adv_reed_cut" };
         for (var point = 0; point < 2; point++)
         {
-            Assert.Matches($"Sound: {sounds[point]}.*\n{Foods[order[point] - '0']}\\(Clone\\) at \\(3.00, {point * 0.5:0.00}", Press(Arrows[order[point] - '0']));
+            Assert.Matches($"Sound: {sounds[point]}\n{Foods[order[point] - '0']}\\(Clone\\) at \\(3.00, {point * 0.5:0.00}", Press(Arrows[order[point] - '0']));
         }
         var wrong = Press(Arrows[(order[2] - '0' + 1) % 4]);
         Assert.Contains("Wrong shown\nSound: tobey_sketch_popup", wrong);
