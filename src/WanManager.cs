@@ -547,12 +547,12 @@ public class WanManager : MonoBehaviour
         {
             cengInt = points.Length - 1;
         }
-        GameObject t7 = Instantiate(
+        GameObject ceng = Instantiate(
             cengs[foodInt], 
             points[cengInt].transform.position,
             Quaternion.identity);
-        t7.GetComponent<Renderer>().sortingOrder = cengInt + 10;
-        cengList.Add(t7);
+        ceng.GetComponent<Renderer>().sortingOrder = cengInt + 10;
+        cengList.Add(ceng);
     }
 
     //按键函数

@@ -34,13 +34,13 @@ public class OrderManager : MonoBehaviour
             //进行层级生成
             int num = Random.Range(0, cengs.Length - 1);
             orderNum += num.ToString();
-            GameObject t7 = Instantiate(cengs[num], points[i].transform.position, Quaternion.identity);
-            t7.GetComponent<Renderer>().sortingOrder = i + 10;
-            orderList.Add(t7);
+            GameObject ceng = Instantiate(cengs[num], points[i].transform.position, Quaternion.identity);
+            ceng.GetComponent<Renderer>().sortingOrder = i + 10;
+            orderList.Add(ceng);
         }
-        GameObject t8 = Instantiate(cengs[cengs.Length - 1], points[cengNum].transform.position, Quaternion.identity);
-        t8.GetComponent<Renderer>().sortingOrder = 999;
-        orderList.Add(t8);
+        GameObject topBun = Instantiate(cengs[cengs.Length - 1], points[cengNum].transform.position, Quaternion.identity);
+        topBun.GetComponent<Renderer>().sortingOrder = 999;
+        orderList.Add(topBun);
     }
 
     public string deg_getOrder(int minDigits, int maxDigits)
