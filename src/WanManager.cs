@@ -390,7 +390,7 @@ public class WanManager : MonoBehaviour
         
         targetNum = "";
         inputNum = "";
-        string orderNum = OrderManager.Instance.deg_getOrder(minDigits,maxDigits + 1);
+        string orderNum = OrderManager.Instance.def_getOrder(minDigits,maxDigits + 1);
         targetNum = orderNum;
         currentNumber = (targetNum.Select(c => int.Parse(c.ToString()))).ToArray();
         Debug.Log("系统给出的数字：" + orderNum);

@@ -76,7 +76,7 @@ public class GameTests
         for (var i = 0; i < 40; i++)
         {
             var mark = Log.Length;
-            var order = OrderManager.Instance.deg_getOrder(3, 6);
+            var order = OrderManager.Instance.def_getOrder(3, 6);
             var lines = Log.Substring(mark);
             Assert.Equal(previousLength + 1, Regex.Matches(lines, "destroyed").Count);
             Assert.Equal(order.Select((digit, point) => $"{Foods[digit - '0']}(Clone) at (-3.00, {point * 0.5:0.00}, 0.00)")

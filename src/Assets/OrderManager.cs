@@ -43,7 +43,7 @@ public class OrderManager : MonoBehaviour
         orderList.Add(topBun);
     }
 
-    public string deg_getOrder(int minDigits, int maxDigits)
+    public string def_getOrder(int minDigits, int maxDigits)
     {
         def_build_order(minDigits, maxDigits);
         return orderNum;
