@@ -388,15 +388,13 @@ public class WanManager : MonoBehaviour
     void GenerateNumber()
     {
         
-        targetNum = "";
         inputNum = "";
-        string orderNum = OrderManager.Instance.def_getOrder(minDigits,maxDigits + 1);
-        targetNum = orderNum;
-        currentNumber = (targetNum.Select(c => int.Parse(c.ToString()))).ToArray();
-        Debug.Log("系统给出的数字：" + orderNum);
+        targetNum = OrderManager.Instance.def_getOrder(minDigits,maxDigits + 1);
+        currentNumber = targetNum.Select(c => int.Parse(c.ToString())).ToArray();
+        Debug.Log("系统给出的数字：" + targetNum);
     }
 
-    System.Collections.IEnumerator ResetChallenge()
+    IEnumerator ResetChallenge()
     {
         canInputKey = false;
         // 重置当前输入的数值索引
