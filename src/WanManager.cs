@@ -431,7 +431,6 @@ public class WanManager : MonoBehaviour
             if (minDigits >= points.Length - 1)
             {
                 minDigits = points.Length - 2;
-                minDigits = points.Length - 2;
             }
             if (maxDigits >= points.Length)
             {
