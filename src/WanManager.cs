@@ -462,7 +462,7 @@ public class WanManager : MonoBehaviour
     {
         // 将数字转换为字符串数组，获得数字的每一位并进行反转
         string reversedNumberStr = def_ReverseNumber(number);
-        string fullPhotoName = "digit_";
+        string imageNamePrefix = "digit_";
 
         // 遍历反转后的数字的每一位
         for (int i = 0; i < reversedNumberStr.Length; i++)
@@ -473,7 +473,7 @@ public class WanManager : MonoBehaviour
             int digit = int.Parse(digitChar.ToString());
 
             // 获取对应数值的图像名字
-            string imageName = fullPhotoName + digit.ToString();
+            string imageName = imageNamePrefix + digit.ToString();
 
             // 通过数值获取对应的图像
             Sprite numberSprite = GetSpriteByName(imageName);
